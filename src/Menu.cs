@@ -5,7 +5,6 @@ namespace Dou_Shou_Qi
 	using System.Linq;
 	using Microsoft.Xna.Framework;
 	using Microsoft.Xna.Framework.Input;
-	using Microsoft.Xna.Framework.Storage;
 	using Microsoft.Xna.Framework.Graphics;
 	using Microsoft.Xna.Framework.Content;
 	using Microsoft.Xna.Framework.Audio;

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Audio;
@@ -198,9 +197,11 @@ namespace Dou_Shou_Qi
                         AIThread = new Thread(delegate()
                         {
                             
+#if XBOX
                             int[] i = new int[] { 4 };
                             // Pins the search to hardware thread 4 on the console.
                             Thread.CurrentThread.SetProcessorAffinity(i);
+#endif
                             AI(Board);
                         });
                         AIThread.Start();
