@@ -576,9 +576,6 @@ namespace Dou_Shou_Qi
 
             if (State != GameState.PauseMenu && NewState == GameState.Game)
             MediaPlayer.Stop();
-             if (NewState != GameState.PauseMenu)
-            if (Player.AIThread != null)
-            Player.AIThread.Abort();
 
             State = NewState;
             if (State == GameState.PauseMenu && NewState == GameState.Game)
