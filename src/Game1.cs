@@ -640,7 +640,7 @@ namespace Dou_Shou_Qi
                     if (element == 0 && Guide.IsTrialMode==false)
                     transitionTicks = 1;
                     else
-                    spriteBatch.Draw(IntroTextures[element], rect, new Color(Color.White, Math.Min((float)op,1f)));
+                    spriteBatch.Draw(IntroTextures[element], rect, Color.White * Math.Min((float)op,1f));
 
                 }
 

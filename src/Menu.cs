@@ -101,7 +101,7 @@ namespace Dou_Shou_Qi
 				BoardPreviews[currentOption].Draw(Batch, preview);
 			}
 
-			Batch.Draw(MenuFrame, frame, new Color(Color.White, (float)(0.8 * percent)));
+			Batch.Draw(MenuFrame, frame, Color.White * (float)(0.8 * percent));
             // Each option first adds 30, so the first line is drawn at y = 260 and the next at
             // 290.
             int y = 230;
@@ -115,12 +115,12 @@ namespace Dou_Shou_Qi
 					// Textures may be shorter than options or absent; a slot left null by a failed
 					// load still passes this length test.
 					if((textures ?? new Texture2D[0]).Length > i)
-						Batch.Draw(textures[i], new Rectangle(frame.X + frame.Width, frame.Y - 100, textures[i].Width, textures[i].Height), new Color(Color.White, percent));
+						Batch.Draw(textures[i], new Rectangle(frame.X + frame.Width, frame.Y - 100, textures[i].Width, textures[i].Height), Color.White * percent);
 					// Options not in enabledOptions get the trial notice over their art; passing
 					// null treats all options as enabled.
 					if (enabledOptions != null && !enabledOptions.Contains(s))
 					{
-						Batch.Draw(TrialNoticeTexture, new Rectangle(frame.X + frame.Width, frame.Y - 100, TrialNoticeTexture.Width, TrialNoticeTexture.Height), new Color(Color.White, percent));
+						Batch.Draw(TrialNoticeTexture, new Rectangle(frame.X + frame.Width, frame.Y - 100, TrialNoticeTexture.Width, TrialNoticeTexture.Height), Color.White * percent);
 					}
 				}
 				Vector2 stringSize = Font.MeasureString(s);
@@ -129,9 +129,9 @@ namespace Dou_Shou_Qi
 					y2 = (y += 30);
 
 				if (currentOption == i)
-					Batch.DrawString(Font, s, new Vector2(x, y2), new Color(Color.White, percent));
+					Batch.DrawString(Font, s, new Vector2(x, y2), Color.White * percent);
 				else
-					Batch.DrawString(Font, s, new Vector2(x, y2), new Color(Color.White, 0.5f * percent));
+					Batch.DrawString(Font, s, new Vector2(x, y2), Color.White * (0.5f * percent));
 			}
 
             Rectangle TitleRect = new Rectangle();

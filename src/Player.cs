@@ -98,9 +98,9 @@ namespace Dou_Shou_Qi
                 // and is reversed on odd seconds.
                 double e = ((double)(gameTime.TotalGameTime.Milliseconds) / 1000) + 0.2;
                 if((gameTime.TotalGameTime.Seconds) % 2 == 0)
-                    Batch.Draw(Lightbulb, bb, new Color(Color.White, (float)e));
+                    Batch.Draw(Lightbulb, bb, Color.White * (float)e);
                 else
-                    Batch.Draw(Lightbulb, bb, new Color(Color.White, 1 - (float)e));
+                    Batch.Draw(Lightbulb, bb, Color.White * (1 - (float)e));
             }
         }
 
