@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -67,7 +68,10 @@ namespace Tests
         {
             ManualResetEventSlim done = new ManualResetEventSlim();
             lock (gate) { stepError = null; stepDone = done; step = condition; }
-            bool finished = done.Wait(TimeSpan.FromSeconds(seconds));
+            Stopwatch watch = Stopwatch.StartNew();
+            bool finished = false;
+            while (!finished && thread.IsAlive && watch.Elapsed.TotalSeconds < seconds)
+                finished = done.Wait(100);
             lock (gate) step = null;
             if (stepError != null) ExceptionDispatchInfo.Capture(stepError).Throw();
             Assert.True(finished, crash != null ? "the game crashed: " + crash : "timed out");

@@ -103,7 +103,6 @@ namespace Tests
             board.Pawns.Clear();
             board.Pawns.Add(new Pawn(PawnType.Cat) { Owner = one, x = 6, y = 0 });
             board.Pawns.Add(new Pawn(PawnType.Dog) { Owner = two, x = 0, y = 2 });
-            board.Pawns.Add(new Pawn(PawnType.Wolf) { Owner = two, x = 8, y = 5 });
             CpuTurn();
             Assert.Equal(two, board.GetWinner(one, two));
         }
