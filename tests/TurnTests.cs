@@ -58,7 +58,7 @@ namespace Tests
             Assert.Equal(new Point(1, 3), new Point(dog.x, dog.y));
         }
 
-        bool CpuTurn()
+        void CpuTurn()
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!two.Update(Time, new GamePadState(), board))
@@ -66,7 +66,6 @@ namespace Tests
                 Assert.True(watch.Elapsed < TimeSpan.FromSeconds(60), "the CPU did not move");
                 Thread.Sleep(5);
             }
-            return true;
         }
 
         [Fact]
