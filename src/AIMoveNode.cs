@@ -110,8 +110,8 @@ namespace Dou_Shou_Qi
 
             foreach (AIMoveNode move in Moves)
             {
-                // Keeps up to "pruning" moves and swaps in a higher-valued move when it beats one
-                // already held; later loops walk Moves, not this list.
+                // Keeps up to "pruning" moves and swaps in a higher-valued move for the first one
+                // it beats; only the kept moves are expanded below.
                 if (prunedMoves.Count < pruning)
                     prunedMoves.Add(move); // automatically add the move if the pruned move collection is not full
                 else
@@ -120,8 +120,10 @@ namespace Dou_Shou_Qi
                         {
                             prunedMoves.RemoveAt(i);
                             prunedMoves.Add(move);
+                            break;
                         }
             }
+            Moves = prunedMoves;
 
             // opposing player, is a child of a child
             Player OpposingPlayer = null;

@@ -530,7 +530,7 @@ namespace Dou_Shou_Qi
                         AIMoveNode Node = new AIMoveNode(cs) { x = p.X, y = p.Y, Pawn = sel, value = DefenseModifier, Type = AIMoveType.Move };
                         Returns.Add(Node);
                     }
-                    if (Defender != null && sel.Owner != Defender.Owner)
+                    if (Defender != null && sel.Owner != Defender.Owner && cs.GetAttackVictor(sel, Defender) != null)
                     {
                         int Verdict = 0;
                         // An attack scores 100 times the rank of the captured pawn, or minus 100

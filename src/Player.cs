@@ -148,19 +148,19 @@ namespace Dou_Shou_Qi
         public int ticks = 0;
 
         /// <summary>
-        /// Runs on the worker thread; it sets AICompleted last so the game thread reads the result
-        /// only when it is done.
+        /// Runs on the worker thread; it sets AICompleted before it clears AIPending, so the game
+        /// thread reads the result only when it is done and never starts a second search.
         /// </summary>
         private void AI(object boardstate)
         {
             AIMoveNode.DebugNodeCount = 0;
             AIMoveTree Tree = new AIMoveTree((Board)boardstate, this, Board.AIDepth, 20);
             AIPendingMove = Tree.BestMove();
-            AIPending = false;
             AICompleted = true;
+            AIPending = false;
         }
 
-        bool AIPending = false, AICompleted = false;
+        volatile bool AIPending = false, AICompleted = false;
         AIMoveNode AIPendingMove = null;
 		public static Thread AIThread;
         internal bool Update(GameTime gameTime, GamePadState gamePadState, Board Board)

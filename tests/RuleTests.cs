@@ -57,6 +57,7 @@ namespace Tests
             Pawn cat = Put(two, PawnType.Cat, 3, 3);
             Assert.False(board.Attack(rat, cat, board));
             Assert.False(board.Attack(cat, rat, board));
+            Assert.DoesNotContain(board.GetMoves(one, PawnType.Rat), m => m.x == 3 && m.y == 3);
             Assert.Equal(3, board.Pawns.Count);
             Pawn otherRat = Put(two, PawnType.Rat, 4, 4);
             Assert.Equal(rat, board.GetAttackVictor(rat, otherRat));

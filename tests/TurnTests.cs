@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
@@ -91,6 +92,16 @@ namespace Tests
             Assert.Single(moved);
             Assert.Equal(two, moved[0].p.Owner);
             Assert.Contains((moved[0].p.Type, new Point(moved[0].p.x, moved[0].p.y)), legal);
+        }
+
+        [Fact]
+        public void CpuSearchExpandsOnlyTheMovesItsPruningKeeps()
+        {
+            AIMoveNode root = new AIMoveNode(new Board(board));
+            root.GenerateMoves(two, 0, 1, 3);
+            List<AIMoveNode> leaves = new List<AIMoveNode>();
+            root.GetBaseNodes(leaves);
+            Assert.Equal(3, leaves.Count);
         }
 
         [Fact]
