@@ -470,7 +470,7 @@ namespace Dou_Shou_Qi
                         {
 
                             int i = 0;
-                            while (i < 4)
+                            while (i < 4 && State == GameState.Game)
                             {
                                 if (GamePad.GetState((PlayerIndex)i).Buttons.Start == ButtonState.Pressed || Keyboard.GetState().IsKeyDown(Keys.Escape))
                                     SetState(GameState.PauseMenu);
@@ -577,11 +577,11 @@ namespace Dou_Shou_Qi
             if (State != GameState.PauseMenu && NewState == GameState.Game)
             MediaPlayer.Stop();
 
-            State = NewState;
             if (State == GameState.PauseMenu && NewState == GameState.Game)
                 transitionTicks = 15;
             else
                 transitionTicks = 30;
+            State = NewState;
         }
 
         public  Rectangle GetUnsafeRect()

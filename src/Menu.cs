@@ -82,6 +82,8 @@ namespace Dou_Shou_Qi
 				frame.X = ScreenRect.Center.X - frame.Width / 2;
 			if (Position == MenuPosition.Left)
 				frame.X = ScreenRect.X + Convert.ToInt32(ScreenRect.Width / 2 - 375);
+			if (Position == MenuPosition.Right)
+				frame.X = ScreenRect.X + Convert.ToInt32(ScreenRect.Width / 2 + 375) - frame.Width;
 
 			frame.Y = 240;
 
@@ -112,9 +114,9 @@ namespace Dou_Shou_Qi
 
 				if (currentOption == i)
 				{
-					// Textures may be shorter than options or absent; a slot left null by a failed
-					// load still passes this length test.
-					if((textures ?? new Texture2D[0]).Length > i)
+					// Textures may be shorter than options or absent, and a failed load leaves its
+					// slot null.
+					if((textures ?? new Texture2D[0]).Length > i && textures[i] != null)
 						Batch.Draw(textures[i], new Rectangle(frame.X + frame.Width, frame.Y - 100, textures[i].Width, textures[i].Height), Color.White * percent);
 					// Options not in enabledOptions get the trial notice over their art; passing
 					// null treats all options as enabled.

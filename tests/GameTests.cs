@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using Dou_Shou_Qi;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
 
 namespace Tests
@@ -25,6 +26,22 @@ namespace Tests
                 Game1.transitionTicks = 1;
             });
             f.Until(() => f.Get<Game1.GameState>("State") == Game1.GameState.MainMenu);
+        }
+
+        [Fact]
+        public void AMenuWhoseGraphicFailsToLoadStillDrawsThatOption()
+        {
+            f.Do(() =>
+            {
+                Menu menu = new Menu(new string[] { "classic" }, new string[] { "missing" });
+                menu.LoadContent(f.Game.Content);
+                using (SpriteBatch batch = new SpriteBatch(f.Game.GraphicsDevice))
+                {
+                    batch.Begin();
+                    menu.Draw(f.Get<SpriteFont>("MenuFont"), batch, f.Game.GetUnsafeRect());
+                    batch.End();
+                }
+            });
         }
 
         static Point[] Places(Board board)
