@@ -1,7 +1,6 @@
 // Stand-in for XNA's Microsoft.Xna.Framework.GamerServices, the console's sign-in and
 // marketplace service, which MonoGame does not have. It is not rebuilt: nobody is signed in,
-// the game is always the unpaid trial, and the marketplace never opens. Only a test's own call
-// may set IsTrialMode.
+// the game is always the unpaid trial, and the marketplace never opens.
 namespace Microsoft.Xna.Framework.GamerServices
 {
     public class GamerServicesComponent : GameComponent
@@ -14,12 +13,9 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public static class Guide
     {
-        private static bool isTrialMode = true;
-
         public static bool IsTrialMode
         {
-            get { return isTrialMode; }
-            internal set { isTrialMode = value; }
+            get { return true; }
         }
 
         public static bool IsVisible
