@@ -419,115 +419,114 @@ namespace Dou_Shou_Qi
                 // pawn.
                 Board cs = new Board(this);
                 sel = cs.FindPawn(sel.Owner, sel.Type);
-                List<Pawn> DefendingAgainstOne = new List<Pawn>();
-                List<Pawn> DefendingAgainstTwo = new List<Pawn>();
+                List<Pawn> Attackers = new List<Pawn>();
+                List<Pawn> Guards = new List<Pawn>();
 
                 foreach (Pawn pa in cs.Pawns)
                 {
-                    // DefendingAgainstOne keeps the three highest-ranked friendly pawns.
-                    // DefendingAgainstTwo, filled below, keeps lower-ranked ones, and a Rat is
-                    // always replaced there.
+                    // Attackers keeps the three highest-ranked friendly pawns. Guards, filled
+                    // below, keeps lower-ranked ones, and a Rat is always replaced there.
                     if (pa.Owner == sel.Owner)
-                        if (DefendingAgainstOne.Count < 3)
-                            DefendingAgainstOne.Add(pa);
+                        if (Attackers.Count < 3)
+                            Attackers.Add(pa);
                         else
                         {
-                            Pawn weakest = DefendingAgainstOne[0];
-                            for (int c = 0; c < DefendingAgainstOne.Count; c++)
+                            Pawn weakest = Attackers[0];
+                            for (int c = 0; c < Attackers.Count; c++)
                             {
-                                if (DefendingAgainstOne[c].Type<weakest.Type)
-                                    weakest = DefendingAgainstOne[c];
+                                if (Attackers[c].Type<weakest.Type)
+                                    weakest = Attackers[c];
                             }
                             if (pa.Type>weakest.Type)
                             {
-                                DefendingAgainstOne.Remove(weakest);
-                                DefendingAgainstOne.Add(pa);
+                                Attackers.Remove(weakest);
+                                Attackers.Add(pa);
                             }
                         }
                     if (pa.Owner == sel.Owner)
-                        if (DefendingAgainstTwo.Count < 3)
-                            DefendingAgainstTwo.Add(pa);
+                        if (Guards.Count < 3)
+                            Guards.Add(pa);
                         else
                         {
-                            Pawn weakest = DefendingAgainstTwo[0];
-                            for (int c = 0; c < DefendingAgainstTwo.Count; c++)
+                            Pawn strongest = Guards[0];
+                            for (int c = 0; c < Guards.Count; c++)
                             {
-                                if (DefendingAgainstTwo[c].Type > weakest.Type)
-                                    weakest = DefendingAgainstTwo[c];
+                                if (Guards[c].Type > strongest.Type)
+                                    strongest = Guards[c];
                             }
-                            if (pa.Type < weakest.Type || weakest.Type == PawnType.Rat)
+                            if (pa.Type < strongest.Type || strongest.Type == PawnType.Rat)
                             {
-                                DefendingAgainstTwo.Remove(weakest);
-                                DefendingAgainstTwo.Add(pa);
+                                Guards.Remove(strongest);
+                                Guards.Add(pa);
                             }
                         }
                 }
                 if (cs.Exists(p) && cs.InRange(sel, p.X, p.Y))
                 {
                     Pawn Defender = cs.TrySelect(p);
-                    Point CurrentDen;
+                    Point EnemyDen;
                     if (sel.Owner != cs.One)
-                        CurrentDen = cs.One.DenPosition;
+                        EnemyDen = cs.One.DenPosition;
                     else
-                        CurrentDen = cs.Two.DenPosition;
-                    Point OpponentDen;
+                        EnemyDen = cs.Two.DenPosition;
+                    Point OwnDen;
                     if (sel.Owner == cs.One)
-                        OpponentDen = cs.One.DenPosition;
+                        OwnDen = cs.One.DenPosition;
                     else
-                        OpponentDen = cs.Two.DenPosition;
-                        // Py and Py2 are Manhattan distances to CurrentDen before and after the
-                        // move. For example, going from distance 6 to distance 5 scores (6 - 5) *
-                        // 4 = 4, or 5 and 10 for the chosen pawns.
-                        double SqroRt = (sel.x - CurrentDen.X);
-                        double SqroRt2 = (sel.y - CurrentDen.Y);
-                        double SqroRt3 = (p.X - CurrentDen.X);
-                        double SqroRt4 = (p.Y - CurrentDen.Y);
-                        double Py = Math.Abs(SqroRt) + Math.Abs(SqroRt2);
-                        double Py2 = Math.Abs(SqroRt3) + Math.Abs(SqroRt4);
-                        int DefenseModifier = 0;
-                        if (DefendingAgainstOne.Contains(sel))
+                        OwnDen = cs.Two.DenPosition;
+                        // DistanceBefore and DistanceAfter are Manhattan distances to EnemyDen
+                        // before and after the move. For example, going from distance 6 to
+                        // distance 5 scores (6 - 5) * 4 = 4, or 5 and 10 for the chosen pawns.
+                        double FromDx = (sel.x - EnemyDen.X);
+                        double FromDy = (sel.y - EnemyDen.Y);
+                        double ToDx = (p.X - EnemyDen.X);
+                        double ToDy = (p.Y - EnemyDen.Y);
+                        double DistanceBefore = Math.Abs(FromDx) + Math.Abs(FromDy);
+                        double DistanceAfter = Math.Abs(ToDx) + Math.Abs(ToDy);
+                        int MoveValue = 0;
+                        if (Attackers.Contains(sel))
                         {
-                            int DootieDootieDo = 5;
+                            int ApproachWeight = 5;
                             if (sel.Type == PawnType.Tiger || sel.Type == PawnType.Leopard)
-                                DootieDootieDo = 10;
-                            DefenseModifier += Convert.ToInt32(Math.Round((Py - Py2) * DootieDootieDo));
+                                ApproachWeight = 10;
+                            MoveValue += Convert.ToInt32(Math.Round((DistanceBefore - DistanceAfter) * ApproachWeight));
                         }
                         else
                         {
-                            DefenseModifier = Convert.ToInt32(Math.Round((Py - Py2)*4));
+                            MoveValue = Convert.ToInt32(Math.Round((DistanceBefore - DistanceAfter)*4));
                         }
                     // A gain that ends within two squares of that den is doubled.
-                    if (Py2 < 3 && DefenseModifier>0)
-                        DefenseModifier *= 2;
-                    if (DefendingAgainstTwo.Contains(sel))
+                    if (DistanceAfter < 3 && MoveValue>0)
+                        MoveValue *= 2;
+                    if (Guards.Contains(sel))
                     {
-                        List<Point> SurroundingPawns = new List<Point>();
-                        SurroundingPawns.Add(new Point(OpponentDen.X + 1, OpponentDen.Y + 1));
-                        SurroundingPawns.Add(new Point(OpponentDen.X + 1, OpponentDen.Y - 1));
-                        SurroundingPawns.Add(new Point(OpponentDen.X - 1, OpponentDen.Y + 1));
-                        SurroundingPawns.Add(new Point(OpponentDen.X - 1, OpponentDen.Y - 1));
-                        foreach (Point po in SurroundingPawns)
+                        List<Point> SurroundingSquares = new List<Point>();
+                        SurroundingSquares.Add(new Point(OwnDen.X + 1, OwnDen.Y + 1));
+                        SurroundingSquares.Add(new Point(OwnDen.X + 1, OwnDen.Y - 1));
+                        SurroundingSquares.Add(new Point(OwnDen.X - 1, OwnDen.Y + 1));
+                        SurroundingSquares.Add(new Point(OwnDen.X - 1, OwnDen.Y - 1));
+                        foreach (Point po in SurroundingSquares)
                         {
                             if (cs.Exists(po) && cs.InRange(sel,po.X, po.Y))
                             {
                                 if (p.X == po.X && p.Y == po.Y)
-                                    DefenseModifier = 10 + (int)sel.Type;
+                                    MoveValue = 10 + (int)sel.Type;
                             }
                             else
                             {
                                 if (sel.x == po.X && sel.y == po.Y)
-                                    DefenseModifier = -20 - (int)sel.Type;
+                                    MoveValue = -20 - (int)sel.Type;
                             }
                         }
                     }
                         // Landing on that den overrides every other score, since such a move ends
                         // the game.
-                        if (CurrentDen.X == p.X && CurrentDen.Y == p.Y)
-                            DefenseModifier = 99999;
+                        if (EnemyDen.X == p.X && EnemyDen.Y == p.Y)
+                            MoveValue = 99999;
                     if (Defender == null)
                     {
                         cs.Move(sel, p);
-                        AIMoveNode Node = new AIMoveNode(cs) { x = p.X, y = p.Y, Pawn = sel, value = DefenseModifier, Type = AIMoveType.Move };
+                        AIMoveNode Node = new AIMoveNode(cs) { x = p.X, y = p.Y, Pawn = sel, value = MoveValue, Type = AIMoveType.Move };
                         Returns.Add(Node);
                     }
                     if (Defender != null && sel.Owner != Defender.Owner && cs.GetAttackVictor(sel, Defender) != null)
@@ -610,10 +609,10 @@ namespace Dou_Shou_Qi
             }
             return false;
         }
-        //check to see if it can do a ,ove
+        //check to see if it can do a move
         public bool Move(Pawn Mover, Point Pos)
         {
-            bool DoesItKey = false;
+            bool Moved = false;
             if (Exists(Pos))
             {
                 // The target must be empty; captures go through Attack instead.
@@ -621,10 +620,10 @@ namespace Dou_Shou_Qi
                 {
                     Mover.x = Pos.X;
                     Mover.y = Pos.Y;
-                    DoesItKey = true;
+                    Moved = true;
                 }
             }
-            return DoesItKey;
+            return Moved;
         }
         //to see if movement is available
         public bool InRange(Pawn Mover, int x2, int y2)
@@ -648,32 +647,32 @@ namespace Dou_Shou_Qi
                 //jumping
                 if (Math.Abs(xDif) > 1 && yDif == 0)//hori movement
                 {
-                    bool RiverOrBlockers = true;
+                    bool CanJump = true;
                     while (x1 != x2)
                     {
                         if (xDif > 0) x1--;
                         else x1++;
-                        bool IsItWater = _Map[x1, y1] != TileType.River;
+                        bool IsItLand = _Map[x1, y1] != TileType.River;
                         bool IsItOccupied = TrySelect(new Point(x1, y1)) != null;
-                        if ((IsItWater || IsItOccupied) && x1 != x2)
-                            RiverOrBlockers = false;
+                        if ((IsItLand || IsItOccupied) && x1 != x2)
+                            CanJump = false;
                     }
-                    if (RiverOrBlockers)
+                    if (CanJump)
                         return true;
                 }
                 if (Math.Abs(yDif) > 1 && xDif == 0)//vert movement
                 {
-                    bool RiverOrBlockers = true;
+                    bool CanJump = true;
                     while (y1 != y2)
                     {
                         if (yDif > 0) y1--;
                         else y1++;
-                        bool IsItWater = _Map[x1, y1] != TileType.River;
+                        bool IsItLand = _Map[x1, y1] != TileType.River;
                         bool IsItOccupied = TrySelect(new Point(x1, y1)) != null;
-                        if ((IsItWater || IsItOccupied) && y1 != y2)
-                            RiverOrBlockers = false;
+                        if ((IsItLand || IsItOccupied) && y1 != y2)
+                            CanJump = false;
                     }
-                    if (RiverOrBlockers)
+                    if (CanJump)
                         return true;
                 }
             }
