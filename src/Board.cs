@@ -63,8 +63,7 @@ namespace Dou_Shou_Qi
             Pawns = new List<Pawn>();
             foreach (Pawn p in BoardState.Pawns)
             {
-                Pawn pa = new Pawn(p.Type) { Owner = p.Owner, x = p.x, y = p.y };
-                Pawns.Add(pa);
+                Pawns.Add(new Pawn(p.Type) { Owner = p.Owner, x = p.x, y = p.y });
             }
         }
 
@@ -216,7 +215,7 @@ namespace Dou_Shou_Qi
         {
             // Only aspect ratios between 1.2 and 1.4 get a larger board and vertical centring;
             // other screens get the board 100 pixels above centre.
-            double ratio = ((double)ScreenDrawRect.Width/(double)ScreenDrawRect.Height);
+            double ratio = (double)ScreenDrawRect.Width / ScreenDrawRect.Height;
             bool normalScreen = ratio > 1.2 && ratio < 1.4;
             if (normalScreen)
                 Percent+=0.1;     
@@ -227,7 +226,7 @@ namespace Dou_Shou_Qi
                 Width = w,
                 Height = h,
                 X = ScreenDrawRect.Center.X - w / 2,
-                Y = Convert.ToInt32(ScreenDrawRect.Center.Y - h / 2 - 100),
+                Y = ScreenDrawRect.Center.Y - h / 2 - 100,
             };
             if (normalScreen)
                 ret.Y = ScreenDrawRect.Center.Y - h/2;
@@ -245,14 +244,11 @@ namespace Dou_Shou_Qi
             // rectangle's height is.
             int dx = BoardDrawRect.Width / BoardWidth;
             int dy = BoardDrawRect.Width / BoardWidth;
-            Rectangle TileSize = new Rectangle { X = x * dx + BoardDrawRect.X, Y = y * dy + BoardDrawRect.Y, Width = dx, Height = dy };
-            return TileSize;
+            return new Rectangle { X = x * dx + BoardDrawRect.X, Y = y * dy + BoardDrawRect.Y, Width = dx, Height = dy };
         }
 
         public void Draw(SpriteBatch Batch, Rectangle BoardDrawRect)
         {
-             int dx = BoardDrawRect.Width / BoardWidth;
-             int dy = BoardDrawRect.Width / BoardWidth;
              int x = 0;
              int y = 0;
              for (; x < this.BoardWidth; x++)
