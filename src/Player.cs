@@ -84,23 +84,23 @@ namespace Dou_Shou_Qi
 
                 // Doubles the cursor height and then lifts it about half that height, so the
                 // sprite stands above its tile.
-                cursorTileRect.Height += Convert.ToInt32(cursorTileRect.Height);
+                cursorTileRect.Height += cursorTileRect.Height;
                 cursorTileRect.Y -= Convert.ToInt32(cursorTileRect.Height * 0.51);
 
                 Batch.Draw(Cursor, cursorTileRect, Color.White);
             }
-            Rectangle bb = new Rectangle(Convert.ToInt32(boardRect.Width - Lightbulb.Width), Convert.ToInt32(boardRect.Height - Lightbulb.Height),
+            Rectangle bulbRect = new Rectangle(boardRect.Width - Lightbulb.Width, boardRect.Height - Lightbulb.Height,
                 Lightbulb.Width, Lightbulb.Height);
             if (CPU && AIPending)
             {
                 
                 // Blinks the thinking bulb: alpha climbs from 0.2 toward 1.2 within each second
                 // and is reversed on odd seconds.
-                double e = ((double)(gameTime.TotalGameTime.Milliseconds) / 1000) + 0.2;
-                if((gameTime.TotalGameTime.Seconds) % 2 == 0)
-                    Batch.Draw(Lightbulb, bb, Color.White * (float)e);
+                double e = (double)gameTime.TotalGameTime.Milliseconds / 1000 + 0.2;
+                if(gameTime.TotalGameTime.Seconds % 2 == 0)
+                    Batch.Draw(Lightbulb, bulbRect, Color.White * (float)e);
                 else
-                    Batch.Draw(Lightbulb, bb, Color.White * (1 - (float)e));
+                    Batch.Draw(Lightbulb, bulbRect, Color.White * (1 - (float)e));
             }
         }
 
@@ -113,7 +113,7 @@ namespace Dou_Shou_Qi
         }
         public void Move(Board Board, Direction Direction)
         {
-            Point c = new Point(CursorPos.X, CursorPos.Y);
+            Point c = CursorPos;
             if (Direction == Direction.Up)
                 c.Y -= 1;
             if (Direction == Direction.Down)
@@ -171,17 +171,17 @@ namespace Dou_Shou_Qi
             // again.
             if (CPU && ticks == 0)
             {
-                int i3 = 0;
+                int openingIndex = 0;
                 // Depths 2 and 3 use the elephant opening; any other depth uses the dog opening.
                 if (Board.AIDepth == 3 || Board.AIDepth == 2)
-                    i3 = 1;
+                    openingIndex = 1;
                 else
-                    i3 = 0;
+                    openingIndex = 0;
                 // Scripted openings only run on the "classic" board, and only while the move
                 // number is within the script.
-                if (Board.moveNumber < Openings[i3].Count && Board.boardName == "classic")
+                if (Board.moveNumber < Openings[openingIndex].Count && Board.boardName == "classic")
                 {
-                    OpeningMove om = Openings[i3][Board.moveNumber];
+                    OpeningMove om = Openings[openingIndex][Board.moveNumber];
                     Pawn p = Board.FindPawn(this, om.Type);
                     Board.Move(p, om.Move);
                     return true;
@@ -240,7 +240,7 @@ namespace Dou_Shou_Qi
                 // Drops a selection whose pawn has been captured.
                 if (!Board.Pawns.Contains(Selected))
                     Selected = null;
-                bool v2SwitchedThisTick = false;
+                bool turnPassed = false;
 
                 // Keyup is set only when no key, stick or main button is active, so a held button
                 // or key does not repeat.
@@ -285,7 +285,7 @@ namespace Dou_Shou_Qi
 
                                 ticks = 20;
                                 if (Board.Attack(Selected, p, Board))
-                                    v2SwitchedThisTick = true;
+                                    turnPassed = true;
                                 HighlightTiles = new List<Point>();
                                 foreach (AIMoveNode node in Board.GetMoves(Selected.Owner, Selected.Type))
                                 {
@@ -299,8 +299,8 @@ namespace Dou_Shou_Qi
                             // Clicking an empty tile with a pawn selected tries to move there.
                             if (Selected != null)
                             {
-                                if (Board.Move(Selected, new Point(CursorPos.X, CursorPos.Y)))
-                                    v2SwitchedThisTick = true;
+                                if (Board.Move(Selected, CursorPos))
+                                    turnPassed = true;
                                 HighlightTiles = new List<Point>();
                                 foreach (AIMoveNode node in Board.GetMoves(Selected.Owner, Selected.Type))
                                 {
@@ -348,7 +348,7 @@ namespace Dou_Shou_Qi
                 }
 
                 // True only when this update made a move or capture that passes the turn.
-                return v2SwitchedThisTick;
+                return turnPassed;
             }
 
             return false;
@@ -356,13 +356,10 @@ namespace Dou_Shou_Qi
 
         private List<Point> HighlightTiles;
         public List<Point> Traps;
-        /// <summary>
-        /// Fills X from the row argument and Y from the column argument.
-        /// </summary>
-        public void SetCursor(int row, int column)
+        public void SetCursor(int x, int y)
         {
-            CursorPos.X = row;
-            CursorPos.Y = column;
+            CursorPos.X = x;
+            CursorPos.Y = y;
         }
     }
 
