@@ -113,8 +113,7 @@ namespace Dou_Shou_Qi
         }
         public void Reset(string boardName, bool stopMusic)
         {
-            bool cpu = false;
-            if (PlayerTwo.CPU) cpu = true;
+            bool cpu = PlayerTwo.CPU;
             PlayerTwo = new Player();
             PlayerTwo.CPU = cpu;
             PlayerOne = new Player();
@@ -560,7 +559,7 @@ namespace Dou_Shou_Qi
                 }else
                 {
                     // Pick a random in-game tune
-                    song = Soundtrack[new Random().Next(1, 4)];
+                    song = Soundtrack[new Random().Next(1, Soundtrack.Count)];
                 }
                 MediaPlayer.Play(song);
                 LastMusicCheck = DateTime.Now;
@@ -615,7 +614,7 @@ namespace Dou_Shou_Qi
                 xRect.Y = unsafeRect.Center.Y - ExitTexture.Height / 2;
                 xRect.Width = ExitTexture.Width;
                 xRect.Height = ExitTexture.Height;
-                spriteBatch.Draw(ExitTexture, xRect, new Color(Color.White, Math.Min(1.0f, 1.0f)));
+                spriteBatch.Draw(ExitTexture, xRect, Color.White);
 
             }
             if (State == GameState.InitClient)
@@ -623,7 +622,7 @@ namespace Dou_Shou_Qi
                     //Draw the "splash screen" images
                     int ticksPerImage = 200;
                     int element = (transitionTicks-1) / ticksPerImage;
-                    decimal per = (decimal)transitionTicks / (decimal)ticksPerImage - element;
+                    decimal per = (decimal)transitionTicks / ticksPerImage - element;
 
                     Rectangle rect = new Rectangle();
                     rect.X = unsafeRect.Center.X - IntroTextures[element].Width / 2;

@@ -81,9 +81,9 @@ namespace Dou_Shou_Qi
 			if (Position == MenuPosition.Center)
 				frame.X = ScreenRect.Center.X - frame.Width / 2;
 			if (Position == MenuPosition.Left)
-				frame.X = ScreenRect.X + Convert.ToInt32(ScreenRect.Width / 2 - 375);
+				frame.X = ScreenRect.X + ScreenRect.Width / 2 - 375;
 			if (Position == MenuPosition.Right)
-				frame.X = ScreenRect.X + Convert.ToInt32(ScreenRect.Width / 2 + 375) - frame.Width;
+				frame.X = ScreenRect.X + ScreenRect.Width / 2 + 375 - frame.Width;
 
 			frame.Y = 240;
 
@@ -139,8 +139,8 @@ namespace Dou_Shou_Qi
             Rectangle TitleRect = new Rectangle();
             TitleRect.X = c.X - Title.Width / 2;
             TitleRect.Y = 40;
-            TitleRect.Width = Convert.ToInt32(Title.Width);
-			TitleRect.Height = Convert.ToInt32(Title.Height);
+            TitleRect.Width = Title.Width;
+			TitleRect.Height = Title.Height;
 			Batch.Draw(Title, TitleRect, Color.White);
 		}
 		/// <summary>
